@@ -287,6 +287,8 @@ public class TurnManager : MonoBehaviour
         StartCoroutine(ResolveBurnWithDelay());
 
         player.ResolvePendingShieldDamage();
+        // A battle ended by the enemy's attack or by reflect damage gets no new turn.
+        if (gameEnded) return;
         player.ResetTurnStats();
 
         if (firstTurnPlayed)
