@@ -13,7 +13,7 @@ public class CardMovement : MonoBehaviour, IPointerDownHandler, IDragHandler, IP
     private RectTransform rectTransform;
     private HandManager handManager;
     private int currentState = 0; // 0 = en la mano, 1 = arrastrando
-    private bool inputLocked = false;
+    private bool inputLocked = true; // Hasta que el mazo termine de repartir
 
     private Vector3 originalPosition;
     private Quaternion originalRotation;

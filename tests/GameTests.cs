@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.VFX;
 using Xunit;
 
@@ -79,6 +80,12 @@ public class GameTests
         Assert.Equal("50 / 50", turn.enemy.textHealth.text);
         Assert.Equal("0", turn.player.shieldAmount.text);
         Assert.Equal("Atacará 2 veces por 3 de daño", turn.enemyIntentText.text);
+
+        SceneManager.LoadScene(1);
+        Engine.Step(Program.FrameTime);
+        Engine.Step(Program.FrameTime);
+        Program.Drag(1, 600f);
+        Assert.Equal(3, TurnManager.Instance.currentEnergy);
     }
 
     [Fact]
