@@ -83,8 +83,9 @@ public static class Program
         }
         HandManager hand = Object.FindAnyObjectByType<HandManager>();
         if (hand == null) return;
-        System.Console.WriteLine("Mano: " + string.Join("  ", hand.cardsInHand.Select((card, i) =>
-            $"{i + 1}) {card.GetComponent<CardDisplay>().nameText.text} [{card.GetComponent<CardDisplay>().energyCostText.text}]")));
+        System.Console.WriteLine("Mano: " + string.Join("  ", hand.cardsInHand
+            .Select(card => card.GetComponent<CardDisplay>())
+            .Select((display, i) => $"{i + 1}) {display.nameText.text} [{display.energyCostText.text}]")));
         BattleManager battle = BattleManager.Instance;
         System.Console.WriteLine($"Lobo: {battle.player.playerImage.sprite?.name}  Enemigo: {battle.enemy.enemyImage.sprite?.name}");
     }
