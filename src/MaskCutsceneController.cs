@@ -51,8 +51,10 @@ public class MaskCutsceneController : MonoBehaviour
 
         playerImage.gameObject.SetActive(true);
         maskImage.gameObject.SetActive(true);
+        bannerImage.gameObject.SetActive(true);
 
         playerImage.sprite = playerSprite;
+        bannerImage.color = bannerColor;
         maskImage.sprite = maskSprite;
 
         StartCoroutine(CutsceneRoutine());
@@ -66,6 +68,7 @@ public class MaskCutsceneController : MonoBehaviour
     {
         SetupInitialState();
 
+        StartCoroutine(AnimatePosition(bannerImage.rectTransform, bannerStartOffset, center, bannerInTime, bannerCurve));
         StartCoroutine(AnimatePosition(playerImage.rectTransform, playerStartOffset, center, charactersMoveTime, moveCurve));
         yield return AnimatePosition(maskImage.rectTransform, maskStartOffset, centerForMask, charactersMoveTime, moveCurve);
 
@@ -115,8 +118,9 @@ public class MaskCutsceneController : MonoBehaviour
         onFlashPeak?.Invoke();
         // Everything is hidden while the flash is fully opaque, so the sprite swap in onFlashPeak
         // and the disappearance of the cutscene images are masked. ResetVisuals also deactivates
-        // flashImage, so the fade-out that follows animates an inactive object and is not seen.
+        // flashImage, so it is shown again for the fade-out.
         ResetVisuals();
+        flashImage.gameObject.SetActive(true);
         yield return AnimateAlpha(flashImage, 1f, 0f, flashOutTime);
 
         flashImage.gameObject.SetActive(false);

@@ -190,13 +190,13 @@ public class TurnManager : MonoBehaviour
         }
         else
         {
-            // Only the losing ending slows the music; the clip is swapped but Play is not called
-            // here.
+            // Only the losing ending slows the music.
             music.pitch = 0.8f; 
             music.clip = musicEnd;
             resultImage.sprite = loseSprite;
             resultText.text = "PERDISTE";
         }
+        music.Play();
 
         container.SetActive(true);
         resultImage.gameObject.SetActive(true);
@@ -287,7 +287,7 @@ public class TurnManager : MonoBehaviour
         StartCoroutine(ResolveBurnWithDelay());
 
         player.ResolvePendingShieldDamage();
-        // A battle ended by the enemy's attack or by reflect damage gets no new turn.
+        // A battle ended by reflect damage gets no new turn.
         if (gameEnded) return;
         player.ResetTurnStats();
 
@@ -370,6 +370,7 @@ public class TurnManager : MonoBehaviour
 
         yield return new WaitForSeconds(2f);
 
+        if (gameEnded) yield break;
         StartPlayerTurn();
     }
 

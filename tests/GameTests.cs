@@ -225,6 +225,7 @@ public class GameTests
             Engine.Step(Program.FrameTime);
         Assert.Equal("ContornoAtaque", turns.player.playerImage.material.name);
         Assert.Equal("WolfAttack_0", turns.player.playerImage.sprite.name);
+        Assert.True(turns.player.maskCutsceneController.flashImage.gameObject.activeSelf);
         Assert.Equal(TurnManager.TurnState.PlayerTurn, turns.State);
 
         Program.RunUntilIdle();
@@ -292,16 +293,20 @@ public class GameTests
         Assert.True(turns.container.activeSelf);
 
         turns = Battle();
+        Play("MascaraPiedra");
+        Program.RunUntilIdle();
+        Play("Guardia");
         turns.player.health = 1;
         turns.EndPlayerTurn();
         Program.RunUntilIdle();
+        Assert.Equal(50, turns.enemy.health);
         turns.OnEnemyDefeatedFinalHit();
         Program.RunUntilIdle();
         Assert.Equal("PERDISTE", turns.resultText.text);
         Assert.Same(turns.loseSprite, turns.resultImage.sprite);
         Assert.Equal(TurnManager.TurnState.Busy, turns.State);
         Program.Drag(1, 200f);
-        Assert.Equal(6, turns.hand.cardsInHand.Count);
+        Assert.Equal(4, turns.hand.cardsInHand.Count);
     }
 
     [Fact]
