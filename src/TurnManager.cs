@@ -98,7 +98,7 @@ public class TurnManager : MonoBehaviour
         StartCoroutine(FinalHitRoutine(true));
     }
 
-    public void OnPlayDefeatedFinalHit()
+    public void OnPlayerDefeatedFinalHit()
     {
         if (gameEnded) return;
         gameEnded = true;
@@ -172,7 +172,7 @@ public class TurnManager : MonoBehaviour
     {
         if (gameEnded) return;
 
-        OnPlayDefeatedFinalHit();
+        OnPlayerDefeatedFinalHit();
     }
 
     IEnumerator EndGameRoutine(bool playerWon)
