@@ -92,8 +92,8 @@ public class HandManager : MonoBehaviour
         if (count == 1)
         {
             // Una sola carta → centro perfecto
-            cardsInHand[0].transform.localRotation = Quaternion.Euler(0, 0, 0);
-            cardsInHand[0].transform.localPosition = new Vector3(0, 0, 0);
+            cardsInHand[0].transform.localRotation = Quaternion.identity;
+            cardsInHand[0].transform.localPosition = Vector3.zero;
             return;
         }
 
@@ -108,7 +108,7 @@ public class HandManager : MonoBehaviour
             float x = cardSpacing * (i - (count - 1) / 2f);
 
             // Curva parabólica normalizada [-1 → 1]
-            float normalized = (2f * i) / (float)(count - 1) - 1f;
+            float normalized = (2f * i) / (count - 1) - 1f;
 
             // Altura de la carta (parábola)
             float y = verticalSpacing * (1f - normalized * normalized);
